@@ -1,0 +1,145 @@
+using System;
+using System.Data;
+using System.IO;
+using NeuroFuzzy.NefProxLib;
+
+namespace NeuroFuzzy.NefProxGUI {
+	/// <summary>
+	/// Summary description for FileOperation.
+	/// </summary>
+	public class FileOperation	{
+		public int jInput;
+		public int jOutput;
+
+		public FileOperation()	{
+		}
+
+		public DataTable OpenFileText(string Path, int counter)	
+		{
+			// read input pattern
+			StreamReader myFile = new StreamReader(Path);
+			int pattern = Convert.ToInt32 (myFile.ReadLine());
+			int jinput = Convert.ToInt32 (myFile.ReadLine());
+			int joutput = Convert.ToInt32 (myFile.ReadLine());
+			double[,] insertInput = new double[pattern, jinput];
+			double[,] insertOutput = new double[pattern, joutput];
+			for(int i=0; i < pattern; i++) {
+				myFile.ReadLine();
+				for(int j=0; j < jinput; j++) 
+					insertInput[i,j] = Convert.ToDouble(myFile.ReadLine());
+				for(int k=0; k < joutput; k++)
+					insertOutput[i,k] = Convert.ToDouble(myFile.ReadLine());
+			}
+
+			// send input pattern to a datatable
+			DataTable returnValue;
+			returnValue = new DataTable("fromText" + Convert.ToString(counter));
+			for(int i=0; i < jinput; i++) {
+				DataColumn myCol = new DataColumn("x" + Convert.ToString(i+1));
+				myCol.DataType = System.Type.GetType("System.Double");
+				myCol.AllowDBNull = false;
+				myCol.DefaultValue = 0.0;
+				returnValue.Columns.Add(myCol); 
+			}
+			for(int i=0; i < joutput; i++) {
+				DataColumn myCol = new DataColumn("y" + Convert.ToString(i+1));
+				myCol.DataType = System.Type.GetType("System.Double");
+				myCol.AllowDBNull = false;
+				myCol.DefaultValue = 0.0;
+				returnValue.Columns.Add(myCol); 
+			}
+
+			// enter data in a table
+			for(int i=0;i<pattern;i++)		{
+				DataRow myRow;
+				myRow = returnValue.NewRow();
+				for(int j=0; j < jinput; j++) 
+					myRow["x" + Convert.ToString(j+1)] = insertInput[i,j];
+				for(int k=0; k < joutput; k++) 
+					myRow["y" + Convert.ToString(k+1)] = insertOutput[i,k];
+				returnValue.Rows.Add(myRow);
+			}
+			jInput = jinput;
+			jOutput = joutput;
+			return returnValue;
+		}
+
+		public void TableToText(DataTable table, int jinput, int joutput, string Path) {
+			// read table
+			StreamWriter myFile = new StreamWriter(Path);
+			int ii = table.Rows.Count;
+			myFile.WriteLine(ii.ToString());
+			myFile.WriteLine(jinput.ToString());
+			myFile.WriteLine(joutput.ToString());
+			for(int i=0; i<ii ; i++) {
+				myFile.WriteLine();
+				for(int j=0; j < jinput; j++) {
+					string input = table.Rows[i]["x" + Convert.ToString(j+1)].ToString();
+					myFile.WriteLine(input);
+				}
+				for(int k=0; k < joutput; k++) {
+					string input = table.Rows[i]["y" + Convert.ToString(k+1)].ToString();
+					myFile.WriteLine(input);
+				}
+			}
+			myFile.Close();
+		}
+
+		public void SaveResult(string Path, string result) {
+			StreamWriter myFile = new StreamWriter(Path);
+			myFile.WriteLine(result);
+			myFile.Close();
+		}
+
+		public double[,] OpenComputePattern(string Path, int JInput) {
+			StreamReader myFile = new StreamReader(Path);
+			double[,] returnValue;
+			int pattern = Convert.ToInt32 (myFile.ReadLine());
+			returnValue = new double[pattern, JInput];
+			for(int i=0; i < pattern; i++) {
+				myFile.ReadLine();
+				for(int j=0; j < JInput; j++) 
+					returnValue[i,j] = Convert.ToDouble(myFile.ReadLine());
+			}
+			return returnValue;
+
+		}
+
+		public static void SaveObject(String path, NefProx nf, bool saveLset) {
+			if(!saveLset) {
+				nf.LSet.ClearSet();
+				nf.LSet = null;
+			}
+			System.IO.FileStream file = new System.IO.FileStream(path, FileMode.Create);
+			try {
+				System.Runtime.Serialization.Formatters.Binary.BinaryFormatter SerializeBF = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+				SerializeBF.Serialize(file, nf);
+			}
+			catch (System.Runtime.Serialization.SerializationException se) {
+				System.Console.WriteLine("Failed to serialize. Reason: " + se.Message);
+			}
+			finally {
+				file.Close();
+			}
+		}
+
+		public static NefProx LoadObject(String path) {
+			NefProx nf;
+			object o;
+			System.IO.FileStream file = new System.IO.FileStream(path, System.IO.FileMode.Open);
+			try {
+				System.Runtime.Serialization.Formatters.Binary.BinaryFormatter DeserializeBF = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+				o = DeserializeBF.Deserialize(file);
+				nf = (NefProx) o;
+			}
+			catch (System.Runtime.Serialization.SerializationException se) {
+				System.Console.WriteLine("Failed to serialize. Reason: " + se.Message);
+				throw;
+			}
+			finally {
+				file.Close();
+			}
+			return nf;
+		}
+	}
+}
