@@ -80,11 +80,11 @@ namespace NeuroFuzzy.NefProxGUI {
 			MasterPane myMaster = zg1.MasterPane;
 			myMaster.PaneList.Clear();
 
-			myMaster.Title = "FuzzySet";
-			myMaster.IsShowTitle = true;
-			myMaster.PaneFill = new Fill(Color.White,
+			myMaster.Title.Text = "FuzzySet";
+			myMaster.Title.IsVisible = true;
+			myMaster.Fill = new Fill(Color.White,
 				Color.MediumSlateBlue, 45.0f);
-			myMaster.MarginAll = 10;
+			myMaster.Margin.All = 10;
 			myMaster.InnerPaneGap = 10;
 
 			myMaster.Legend.IsVisible = true;
@@ -99,17 +99,17 @@ namespace NeuroFuzzy.NefProxGUI {
 			}
 
 			Graphics g = zg1.CreateGraphics();
-			myMaster.AutoPaneLayout(g, PaneLayout.SingleColumn);
+			myMaster.SetLayout(g, PaneLayout.SingleColumn);
 			myMaster.AxisChange(g);
 			g.Dispose();
 		}
 
 		private void DrawLine(MasterPane myMaster, NefProx nf, int i, string title, int count, bool input) {
 			GraphPane myPane = new GraphPane();
-			myPane.Title = "FuzzyPartition " + title + Convert.ToString(i+1);
-			myPane.XAxis.Title = "Value";
-			myPane.YAxis.Title = "Membership";
-			myPane.PaneFill = new Fill(Color.White,
+			myPane.Title.Text = "FuzzyPartition " + title + Convert.ToString(i+1);
+			myPane.XAxis.Title.Text = "Value";
+			myPane.YAxis.Title.Text = "Membership";
+			myPane.Fill = new Fill(Color.White,
 				Color.LightYellow, 45.0f);
 			myPane.BaseDimension = 6;
 
