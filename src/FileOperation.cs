@@ -59,6 +59,7 @@ namespace NeuroFuzzy.NefProxGUI {
 					myRow["y" + Convert.ToString(k+1)] = insertOutput[i,k];
 				returnValue.Rows.Add(myRow);
 			}
+			myFile.Close();
 			jInput = jinput;
 			jOutput = joutput;
 			return returnValue;
@@ -101,12 +102,13 @@ namespace NeuroFuzzy.NefProxGUI {
 				for(int j=0; j < JInput; j++) 
 					returnValue[i,j] = Convert.ToDouble(myFile.ReadLine());
 			}
+			myFile.Close();
 			return returnValue;
 
 		}
 
 		public static void SaveObject(String path, NefProx nf, bool saveLset) {
-			if(!saveLset) {
+			if(!saveLset && nf.LSet != null) {
 				nf.LSet.ClearSet();
 				nf.LSet = null;
 			}

@@ -521,26 +521,14 @@ namespace NeuroFuzzy.NefProxGUI
 		{
 			uInput newInput=new uInput(3,FuzzyPartition.FuzzyForm.Triangular,InCounter,true);
 
-			DataColumn[] temp=new DataColumn[OutCounter];
 			DataColumn myCol=new DataColumn("x"+(varXCount+1).ToString());
 			myCol.DataType = System.Type.GetType("System.Double");
 			myCol.AllowDBNull=false;
 			myCol.DefaultValue=0.0;
-			// The output columns are saved, removed from the end, and then re-added after the new
-			// input. Example: x1,x2,y1 becomes x1,x2,x3,y1. Here temp holds y1, which was taken
-			// from index 2.
-			for(int x=0;x<OutCounter;x++)
-			{
-				temp[x]=table.Columns[x+InCounter];
-			}
-			// Columns are removed from the highest index down so the earlier indexes do not shift
-			// while the loop runs.
-			for(int x=(InCounter+OutCounter);x>InCounter;x--)
-			{
-				table.Columns.RemoveAt(x-1);
-			}
+			// The new input is moved in front of the output columns, which keep their values.
+			// Example: x1,x2,y1 becomes x1,x2,x3,y1, the new x3 at index 2.
 			table.Columns.Add(myCol);
-			table.Columns.AddRange(temp);
+			myCol.SetOrdinal(InCounter);
 			inp.Add(newInput);
 			InCounter++;
 			varXCount++;
@@ -1072,7 +1060,7 @@ namespace NeuroFuzzy.NefProxGUI
 			{
 				FileObj=saveFileObj.FileName;
 				// The form's handlers are detached from nf before it is saved, so they are not
-				// part of what SaveObject writes.
+				// part of what SaveObject writes, and attached again afterwards.
 				AddRemoveEvent(true);
                 try
 				{
@@ -1092,6 +1080,7 @@ namespace NeuroFuzzy.NefProxGUI
 				{
 					MessageBox.Show("object tidak bisa di save" + err.Message,"warning",MessageBoxButtons.OK);
 				}
+				AddRemoveEvent(false);
 
 			}
 		}
