@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.ComponentModel;
+using System.Linq;
 
 namespace NeuroFuzzy.NefProxLib {
 	/// <summary>
@@ -142,13 +143,14 @@ namespace NeuroFuzzy.NefProxLib {
 			// patterns that fire it best
 			for(int r = newRule; r < RuleBase.Count; r++) {
 				uRule rul = (uRule)RuleBase[r];
+				double[] act = new double[LSet.Count];
+				for(int p = 0; p < act.Length; p++)
+					act[p] = Activation(rul, LSet.In[p]);
 				for(int k = 0; k < oUnit.Length; k++) {
 					double[] fit = new double[oUnit[k].JLing];
-					for(int p = 0; p < LSet.Count; p++) {
-						double act = Activation(rul, LSet.In[p]);
+					for(int p = 0; p < act.Length; p++)
 						for(int j = 0; j < fit.Length; j++)
-							fit[j] += act * oUnit[k].Mu(j, LSet.Out[p][k]);
-					}
+							fit[j] += act[p] * oUnit[k].Mu(j, LSet.Out[p][k]);
 					rul.conclusion[k] = -1;
 					for(int j = 0; j < fit.Length; j++)
 						if(fit[j] > 0 && (rul.conclusion[k] < 0 || fit[j] > fit[rul.conclusion[k]]))
@@ -278,7 +280,7 @@ namespace NeuroFuzzy.NefProxLib {
 
 		private bool HasRule(int[] ant) {
 			foreach(uRule rul in RuleBase)
-				if(string.Join(",", rul.antecedent) == string.Join(",", ant))
+				if(rul.antecedent.SequenceEqual(ant))
 					return true;
 			return false;
 		}
