@@ -131,6 +131,7 @@ namespace NeuroFuzzy.NefProxGUI {
 			System.IO.FileStream file = new System.IO.FileStream(path, System.IO.FileMode.Open);
 			try {
 				System.Runtime.Serialization.Formatters.Binary.BinaryFormatter DeserializeBF = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+				DeserializeBF.Binder = new ModelBinder();
 				o = DeserializeBF.Deserialize(file);
 				nf = (NefProx) o;
 			}
@@ -142,6 +143,24 @@ namespace NeuroFuzzy.NefProxGUI {
 				file.Close();
 			}
 			return nf;
+		}
+
+		/// <summary>
+		/// Lets LoadObject make only the model's own types and the collections that hold them; a file
+		/// that names any other type is refused.
+		/// </summary>
+		private class ModelBinder : System.Runtime.Serialization.SerializationBinder {
+			public override Type BindToType(string assemblyName, string typeName) {
+				Type type = Type.GetType(typeName + ", " + assemblyName);
+				Type element = type;
+				while(element != null && element.IsArray)
+					element = element.GetElementType();
+				if(element != null && (element.IsPrimitive || element == typeof(System.Collections.ArrayList)
+					|| element == typeof(System.Collections.Generic.List<double[]>)
+					|| (element.Assembly == typeof(NefProx).Assembly && element.Namespace == typeof(NefProx).Namespace)))
+					return type;
+				throw new System.Runtime.Serialization.SerializationException("type not allowed: " + typeName);
+			}
 		}
 	}
 }

@@ -110,6 +110,10 @@ namespace NeuroFuzzy.Tests {
 			FileOperation.SaveObject(path, nf, false);
 			FileOperation.SaveObject(path, nf, false);
 			Assert.Null(FileOperation.LoadObject(path).LSet);
+			// a file that holds anything but a model is refused before its objects are made
+			using(FileStream file = File.Create(path))
+				new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Serialize(file, new System.Collections.Hashtable());
+			Assert.Throws<System.Runtime.Serialization.SerializationException>(() => FileOperation.LoadObject(path));
 			File.Delete(path);
 		}
 
