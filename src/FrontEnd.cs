@@ -1041,12 +1041,28 @@ namespace NeuroFuzzy.NefProxGUI
 					}
 					catch (Exception err)
 					{
+						// A model saved before training has no units: the partly built table is
+						// dropped for a fresh one, as when the file cannot be read at all.
 						MessageBox.Show("error generating property "+err.Message, "error",MessageBoxButtons.OK);
+						ResetCounter();
+						createTable();
+						cButton.Enabled=false;
+						gButton.Enabled=false;
+						menuView.Enabled=false;
+						menuCompute.Enabled=false;
+						return;
 					}
 				}
 				catch(Exception err)
 				{
+					// nf is null and dtable too: a fresh empty table and model take their place.
 					MessageBox.Show("error load object " + err.Message,"error",MessageBoxButtons.OK);
+					createTable();
+					cButton.Enabled=false;
+					gButton.Enabled=false;
+					menuView.Enabled=false;
+					menuCompute.Enabled=false;
+					return;
 				}
 				AddRemoveEvent(false);
 				ShowRules();

@@ -20,9 +20,11 @@ namespace NeuroFuzzy.Tests {
 			return o.GetType().GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(o, args);
 		}
 
-		// runs act and closes the message box that it shows; returns the box's caption, or null
+		// runs act, takes the file that a file dialog offers and closes the message box that it
+		// shows; returns the box's caption, or null
 		static string Answer(Action act) {
 			string caption = null;
+			Form seen = null;
 			Timer timer = new Timer();
 			timer.Interval = 200;
 			timer.Tick += delegate {
@@ -32,10 +34,21 @@ namespace NeuroFuzzy.Tests {
 						f.Close();
 						return;
 					}
+					else if(f.GetType().Name == "DialogForm") {
+						// Mono's file dialog hangs when its button is pressed before it has settled
+						if(f == seen)
+							f.AcceptButton.PerformClick();
+						seen = f;
+						return;
+					}
 			};
 			timer.Start();
-			act();
-			timer.Stop();
+			try {
+				act();
+			}
+			finally {
+				timer.Stop();
+			}
 			return caption;
 		}
 
@@ -97,6 +110,25 @@ namespace NeuroFuzzy.Tests {
 			Assert.Equal("warning", Answer(() => Call(fe, "GetTrain", true)));
 			Assert.Equal(11, Model(fe).LSet.Count);
 			Assert.Equal(2, Model(fe).iUnit.Length);
+		}
+
+		[Fact]
+		public void LoadingAnObjectThatCannotBeUsedLeavesAFreshTable() {
+			string path = Path.GetTempFileName();
+			// an empty file, then a model saved before it was trained
+			for(int file = 0; file < 2; file++) {
+				FrontEnd fe = Window();
+				Call(fe, "GetTrain", false);
+				((OpenFileDialog)Field(fe, "openFileObj")).FileName = path;
+				Assert.Equal("error", Answer(() => Call(fe, "MenuLoadObjClick", null, EventArgs.Empty)));
+				Assert.Equal(0, ((DataTable)Field(fe, "dtable")).Rows.Count);
+				Assert.Equal(1, Model(fe).JInput);
+				Assert.False(((Button)Field(fe, "cButton")).Enabled);
+				Call(fe, "MenuAddInputClick", null, EventArgs.Empty);
+				Assert.Equal(3, ((DataTable)Field(fe, "dtable")).Columns.Count);
+				FileOperation.SaveObject(path, new NefProx(1, 1), true);
+			}
+			File.Delete(path);
 		}
 
 		[Fact]
