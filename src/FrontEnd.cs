@@ -529,6 +529,11 @@ namespace NeuroFuzzy.NefProxGUI
 			// Example: x1,x2,y1 becomes x1,x2,x3,y1, the new x3 at index 2.
 			table.Columns.Add(myCol);
 			myCol.SetOrdinal(InCounter);
+			// varIndex follows the output column that it names to its new place.
+			if(varIndex>=InCounter)
+			{
+				varIndex++;
+			}
 			inp.Add(newInput);
 			InCounter++;
 			varXCount++;
@@ -551,7 +556,7 @@ namespace NeuroFuzzy.NefProxGUI
 		/// varIndex is the grid column last clicked, so it uses the same layout as the table. A
 		/// column at or past InCounter is an output, at index varIndex-InCounter in outp. At least
 		/// one input and one output are always kept. When the property grid shows nf, nothing is
-		/// deleted.
+		/// deleted; it shows nf again once a variable is deleted.
 		/// </summary>
 		private void DeleteVar()
 		{
@@ -564,6 +569,7 @@ namespace NeuroFuzzy.NefProxGUI
 					dtable.Columns.RemoveAt(varIndex);
 					OutCounter--;
 					nf.setNum(OutCounter,false);
+					propGrid.SelectedObject=nf;
 				}
 				else if((varIndex<InCounter)&&InCounter>1)
 				{
@@ -572,6 +578,7 @@ namespace NeuroFuzzy.NefProxGUI
 					dtable.Columns.RemoveAt(varIndex);
 					InCounter--;
 					nf.setNum(InCounter,true);
+					propGrid.SelectedObject=nf;
 				}
 			}
 		}

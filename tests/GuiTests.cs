@@ -132,6 +132,31 @@ namespace NeuroFuzzy.Tests {
 		}
 
 		[Fact]
+		public void DeleteVarRemovesTheColumnThatWasClickedAndThenNothing() {
+			FrontEnd fe = Window();
+			DataTable table = (DataTable)Field(fe, "dtable");
+			System.Collections.ArrayList outp = (System.Collections.ArrayList)Field(fe, "outp");
+			PropertyGrid grid = (PropertyGrid)Field(fe, "propGrid");
+			FieldInfo varIndex = typeof(FrontEnd).GetField("varIndex", BindingFlags.NonPublic | BindingFlags.Instance);
+			Call(fe, "MenuAddOutputClick", null, EventArgs.Empty);
+			Call(fe, "MenuAddOutputClick", null, EventArgs.Empty);
+			// a click on y3, as DGrid1MouseDown makes it, then two deletes
+			grid.SelectedObject = outp[2];
+			varIndex.SetValue(fe, 3);
+			Call(fe, "DeleteVar");
+			Call(fe, "DeleteVar");
+			Assert.Equal(new[] { "x1", "y1", "y2" }, table.Columns.Cast<DataColumn>().Select(c => c.ColumnName));
+			Assert.Same(Model(fe), grid.SelectedObject);
+			// a click on y1, then an input is added before y1 is deleted
+			grid.SelectedObject = outp[0];
+			varIndex.SetValue(fe, 1);
+			Call(fe, "MenuAddInputClick", null, EventArgs.Empty);
+			Call(fe, "DeleteVar");
+			Assert.Equal(new[] { "x1", "x2", "y2" }, table.Columns.Cast<DataColumn>().Select(c => c.ColumnName));
+			Assert.Same(Model(fe), grid.SelectedObject);
+		}
+
+		[Fact]
 		public void RaisingACountInThePropertyGridAddsColumnsAndLoweringItIsPutBack() {
 			FrontEnd fe = Window();
 			NefProx nf = Model(fe);
