@@ -157,7 +157,7 @@ namespace NeuroFuzzy.NefProxGUI {
 				else {
 					tb2.Name = ((FuzzyPartition)nf.oUnit[j]).Name;
 					lb2.Text = ((FuzzyPartition)nf.oUnit[j]).Name;
-					lb2.Name = ((FuzzyPartition)nf.oUnit[j]).Name;
+					lb2.Name = "l" + ((FuzzyPartition)nf.oUnit[j]).Name;
 				}
 				this.Controls.Add(tb2);
 				this.Controls.Add(lb2);

@@ -183,6 +183,14 @@ namespace NeuroFuzzy.Tests {
 			Assert.Contains("output ke 1 : " + y, list.Items.Cast<string>());
 			Assert.Equal(3, list.Items.Cast<string>().Count(s => s.StartsWith("set ")));
 			calc.Close();
+			// a named output keeps its caption beside the computed value
+			Model(fe).oUnit[0].Name = "z";
+			calc = new FormInput(Model(fe));
+			calc.Show();
+			Call(calc, "button1_Click", null, EventArgs.Empty);
+			Assert.Equal(Model(fe).Generate_Output(new double[] { 0 })[0].ToString(), calc.Controls["z"].Text);
+			Assert.Contains(calc.Controls.OfType<Label>(), l => l.Text == "z");
+			calc.Close();
 		}
 	
 		[Fact]
