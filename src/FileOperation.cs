@@ -119,6 +119,7 @@ namespace NeuroFuzzy.NefProxGUI {
 			}
 			catch (System.Runtime.Serialization.SerializationException se) {
 				System.Console.WriteLine("Failed to serialize. Reason: " + se.Message);
+				throw;
 			}
 			finally {
 				file.Close();
