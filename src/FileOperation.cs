@@ -72,14 +72,15 @@ namespace NeuroFuzzy.NefProxGUI {
 			myFile.WriteLine(ii.ToString());
 			myFile.WriteLine(jinput.ToString());
 			myFile.WriteLine(joutput.ToString());
+			// the columns are read by place, inputs first: a deleted variable leaves a gap in their names
 			for(int i=0; i<ii ; i++) {
 				myFile.WriteLine();
 				for(int j=0; j < jinput; j++) {
-					string input = table.Rows[i]["x" + Convert.ToString(j+1)].ToString();
+					string input = table.Rows[i][j].ToString();
 					myFile.WriteLine(input);
 				}
 				for(int k=0; k < joutput; k++) {
-					string input = table.Rows[i]["y" + Convert.ToString(k+1)].ToString();
+					string input = table.Rows[i][jinput + k].ToString();
 					myFile.WriteLine(input);
 				}
 			}

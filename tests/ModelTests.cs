@@ -144,6 +144,10 @@ namespace NeuroFuzzy.Tests {
 			Assert.Equal(new object[] { 2.0, 2.5, 3.0 }, table.Rows[1].ItemArray);
 			fo.TableToText(table, 2, 1, path);
 			Assert.Equal("2\n2\n1\n\n0.5\n1\n1.5\n\n2\n2.5\n3\n", File.ReadAllText(path).Replace("\r", ""));
+			// after x1 is deleted the table holds x2 and y1
+			table.Columns.RemoveAt(0);
+			fo.TableToText(table, 1, 1, path);
+			Assert.Equal("2\n1\n1\n\n1\n1.5\n\n2.5\n3\n", File.ReadAllText(path).Replace("\r", ""));
 			File.WriteAllText(path, "2\n\n0.5\n1\n\n2\n2.5\n");
 			Assert.Equal(new double[,] { { 0.5, 1 }, { 2, 2.5 } }, fo.OpenComputePattern(path, 2));
 			File.Delete(path);
