@@ -18,51 +18,55 @@ namespace NeuroFuzzy.NefProxGUI {
 		{
 			// read input pattern
 			StreamReader myFile = new StreamReader(Path);
-			int pattern = Convert.ToInt32 (myFile.ReadLine());
-			int jinput = Convert.ToInt32 (myFile.ReadLine());
-			int joutput = Convert.ToInt32 (myFile.ReadLine());
-			double[,] insertInput = new double[pattern, jinput];
-			double[,] insertOutput = new double[pattern, joutput];
-			for(int i=0; i < pattern; i++) {
-				myFile.ReadLine();
-				for(int j=0; j < jinput; j++) 
-					insertInput[i,j] = Convert.ToDouble(myFile.ReadLine());
-				for(int k=0; k < joutput; k++)
-					insertOutput[i,k] = Convert.ToDouble(myFile.ReadLine());
-			}
+			try {
+				int pattern = Convert.ToInt32 (myFile.ReadLine());
+				int jinput = Convert.ToInt32 (myFile.ReadLine());
+				int joutput = Convert.ToInt32 (myFile.ReadLine());
+				double[,] insertInput = new double[pattern, jinput];
+				double[,] insertOutput = new double[pattern, joutput];
+				for(int i=0; i < pattern; i++) {
+					myFile.ReadLine();
+					for(int j=0; j < jinput; j++) 
+						insertInput[i,j] = Convert.ToDouble(myFile.ReadLine());
+					for(int k=0; k < joutput; k++)
+						insertOutput[i,k] = Convert.ToDouble(myFile.ReadLine());
+				}
 
-			// send input pattern to a datatable
-			DataTable returnValue;
-			returnValue = new DataTable("fromText" + Convert.ToString(counter));
-			for(int i=0; i < jinput; i++) {
-				DataColumn myCol = new DataColumn("x" + Convert.ToString(i+1));
-				myCol.DataType = System.Type.GetType("System.Double");
-				myCol.AllowDBNull = false;
-				myCol.DefaultValue = 0.0;
-				returnValue.Columns.Add(myCol); 
-			}
-			for(int i=0; i < joutput; i++) {
-				DataColumn myCol = new DataColumn("y" + Convert.ToString(i+1));
-				myCol.DataType = System.Type.GetType("System.Double");
-				myCol.AllowDBNull = false;
-				myCol.DefaultValue = 0.0;
-				returnValue.Columns.Add(myCol); 
-			}
+				// send input pattern to a datatable
+				DataTable returnValue;
+				returnValue = new DataTable("fromText" + Convert.ToString(counter));
+				for(int i=0; i < jinput; i++) {
+					DataColumn myCol = new DataColumn("x" + Convert.ToString(i+1));
+					myCol.DataType = System.Type.GetType("System.Double");
+					myCol.AllowDBNull = false;
+					myCol.DefaultValue = 0.0;
+					returnValue.Columns.Add(myCol); 
+				}
+				for(int i=0; i < joutput; i++) {
+					DataColumn myCol = new DataColumn("y" + Convert.ToString(i+1));
+					myCol.DataType = System.Type.GetType("System.Double");
+					myCol.AllowDBNull = false;
+					myCol.DefaultValue = 0.0;
+					returnValue.Columns.Add(myCol); 
+				}
 
-			// enter data in a table
-			for(int i=0;i<pattern;i++)		{
-				DataRow myRow;
-				myRow = returnValue.NewRow();
-				for(int j=0; j < jinput; j++) 
-					myRow["x" + Convert.ToString(j+1)] = insertInput[i,j];
-				for(int k=0; k < joutput; k++) 
-					myRow["y" + Convert.ToString(k+1)] = insertOutput[i,k];
-				returnValue.Rows.Add(myRow);
+				// enter data in a table
+				for(int i=0;i<pattern;i++)		{
+					DataRow myRow;
+					myRow = returnValue.NewRow();
+					for(int j=0; j < jinput; j++) 
+						myRow["x" + Convert.ToString(j+1)] = insertInput[i,j];
+					for(int k=0; k < joutput; k++) 
+						myRow["y" + Convert.ToString(k+1)] = insertOutput[i,k];
+					returnValue.Rows.Add(myRow);
+				}
+				jInput = jinput;
+				jOutput = joutput;
+				return returnValue;
 			}
-			myFile.Close();
-			jInput = jinput;
-			jOutput = joutput;
-			return returnValue;
+			finally {
+				myFile.Close();
+			}
 		}
 
 		public void TableToText(DataTable table, int jinput, int joutput, string Path) {
@@ -95,17 +99,20 @@ namespace NeuroFuzzy.NefProxGUI {
 
 		public double[,] OpenComputePattern(string Path, int JInput) {
 			StreamReader myFile = new StreamReader(Path);
-			double[,] returnValue;
-			int pattern = Convert.ToInt32 (myFile.ReadLine());
-			returnValue = new double[pattern, JInput];
-			for(int i=0; i < pattern; i++) {
-				myFile.ReadLine();
-				for(int j=0; j < JInput; j++) 
-					returnValue[i,j] = Convert.ToDouble(myFile.ReadLine());
+			try {
+				double[,] returnValue;
+				int pattern = Convert.ToInt32 (myFile.ReadLine());
+				returnValue = new double[pattern, JInput];
+				for(int i=0; i < pattern; i++) {
+					myFile.ReadLine();
+					for(int j=0; j < JInput; j++) 
+						returnValue[i,j] = Convert.ToDouble(myFile.ReadLine());
+				}
+				return returnValue;
 			}
-			myFile.Close();
-			return returnValue;
-
+			finally {
+				myFile.Close();
+			}
 		}
 
 		public static void SaveObject(String path, NefProx nf, bool saveLset) {
