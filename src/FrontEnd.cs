@@ -972,6 +972,7 @@ namespace NeuroFuzzy.NefProxGUI
 						MessageBox.Show("error converting file to table :"+ err.Message, "error",MessageBoxButtons.OK);
 						// On failure, a fresh empty table and model replace whatever was partly
 						// loaded, and the controls that need a trained model are disabled again.
+						ResetCounter();
 						createTable();
 						cButton.Enabled=false;
 						gButton.Enabled=false;
