@@ -9,6 +9,9 @@ namespace NeuroFuzzy.NefProxGUI {
 	public class Splash : System.Windows.Forms.Form {
 		public delegate void DelegateCloseSplash();
 		private static Splash myInstance;
+		// set once the splash's window is there; myLock guards myInstance between the two threads
+		private static ManualResetEvent myShown = new ManualResetEvent(false);
+		private static object myLock = new object();
 		private DelegateCloseSplash myDelegateClose;
 		
 		public Splash() {
@@ -34,11 +37,14 @@ namespace NeuroFuzzy.NefProxGUI {
 			this.Text = "splash";
 			this.MouseDown += new System.Windows.Forms.MouseEventHandler(this.SplashMouseDown);
 			this.KeyUp += new System.Windows.Forms.KeyEventHandler(this.SplashKeyUp);
+			this.Load += new System.EventHandler(this.SplashLoad);
 		}
 		
 		public static void StartSplash()	{
 			Thread th=new System.Threading.Thread(new ThreadStart(MySplashThreadFunc));
 			th.Start();
+			// CloseSplash can only close the splash once its window is there
+			myShown.WaitOne();
 		}
 		
 		static public void ShowMe()	{
@@ -46,8 +52,10 @@ namespace NeuroFuzzy.NefProxGUI {
 		}
 		
 		static public void CloseSplash() {
-			if (myInstance!=null) { // singleton
-				myInstance.Invoke(myInstance.myDelegateClose);
+			lock(myLock) {
+				if (myInstance!=null) { // singleton
+					myInstance.BeginInvoke(myInstance.myDelegateClose);
+				}
 			}
 		}
 		
@@ -57,9 +65,18 @@ namespace NeuroFuzzy.NefProxGUI {
 		}
 		
 		void InternalCloseSplash() {
+			lock(myLock) {
+				// the user may have closed it already
+				if(myInstance!=this)
+					return;
+				myInstance=null;
+			}
 			Close();
 			Dispose();
-			myInstance=null;
+		}
+		
+		void SplashLoad(object sender, System.EventArgs e) {
+			myShown.Set();
 		}
 		
 		void SplashKeyUp(object sender, System.Windows.Forms.KeyEventArgs e) {
