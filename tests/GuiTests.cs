@@ -24,7 +24,7 @@ namespace NeuroFuzzy.Tests {
 		// shows; returns the box's caption, or null
 		static string Answer(Action act) {
 			string caption = null;
-			Form seen = null;
+			int seen = 0;
 			Timer timer = new Timer();
 			timer.Interval = 200;
 			timer.Tick += delegate {
@@ -36,9 +36,8 @@ namespace NeuroFuzzy.Tests {
 					}
 					else if(f.GetType().Name == "DialogForm") {
 						// Mono's file dialog hangs when its button is pressed before it has settled
-						if(f == seen)
+						if(++seen == 5)
 							f.AcceptButton.PerformClick();
-						seen = f;
 						return;
 					}
 			};
