@@ -269,7 +269,13 @@ namespace NeuroFuzzy.NefProxGUI {
 				string path = this.openPattern.FileName;
 				double[,] dataset;
 				NeuroFuzzy.NefProxGUI.FileOperation fo = new FileOperation();
-				dataset = fo.OpenComputePattern(path, nf.JInput);
+				try {
+					dataset = fo.OpenComputePattern(path, nf.JInput);
+				}
+				catch(Exception err) {
+					MessageBox.Show("file tidak valid " + err.Message, "error", MessageBoxButtons.OK);
+					return;
+				}
 				MassCalculate(nf, dataset);
 			}
 		}
