@@ -1114,7 +1114,14 @@ namespace NeuroFuzzy.NefProxGUI
 			{
 				FileText=saveFileText.FileName;
 				FileOperation fileTemp= new FileOperation();
-				fileTemp.TableToText(dtable,InCounter,OutCounter,FileText);				
+				try
+				{
+					fileTemp.TableToText(dtable,InCounter,OutCounter,FileText);
+				}
+				catch(Exception err)
+				{
+					MessageBox.Show("error save pattern " + err.Message,"error",MessageBoxButtons.OK);
+				}
 			}
 		}
 

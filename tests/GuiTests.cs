@@ -156,6 +156,13 @@ namespace NeuroFuzzy.Tests {
 		}
 
 		[Fact]
+		public void SavePatternToAFolderThatIsNotThereSaysSo() {
+			FrontEnd fe = Window();
+			((SaveFileDialog)Field(fe, "saveFileText")).FileName = Path.Combine(Path.GetTempPath(), "no folder", "x.txt");
+			Assert.Equal("error", Answer(() => Call(fe, "MenuSaveTextClick", null, EventArgs.Empty)));
+		}
+
+		[Fact]
 		public void RaisingACountInThePropertyGridAddsColumnsAndLoweringItIsPutBack() {
 			FrontEnd fe = Window();
 			NefProx nf = Model(fe);
@@ -189,6 +196,12 @@ namespace NeuroFuzzy.Tests {
 			Call(calc, "button1_Click", null, EventArgs.Empty);
 			Assert.Equal(Model(fe).Generate_Output(new double[] { 0 })[0].ToString(), calc.Controls["z"].Text);
 			Assert.Contains(calc.Controls.OfType<Label>(), l => l.Text == "z");
+			// a compute file with a line that is no number is refused, and the window stays
+			string path = Path.GetTempFileName();
+			File.WriteAllText(path, "1\n\nabc\n");
+			((OpenFileDialog)Field(calc, "openPattern")).FileName = path;
+			Assert.Equal("error", Answer(() => Call(calc, "menuOpen_Click", null, EventArgs.Empty)));
+			File.Delete(path);
 			calc.Close();
 		}
 	
