@@ -10,12 +10,12 @@ namespace NeuroFuzzy.NefProxGUI {
 	public class FormInput : System.Windows.Forms.Form {
 		private System.Windows.Forms.ListBox myListBox;
 		private System.Windows.Forms.MainMenu mainMenu1;
-		private System.Windows.Forms.Label label1;
+		private System.Windows.Forms.Label inputLabel;
 		private System.Windows.Forms.MenuItem menuOpen;
-		private System.Windows.Forms.Label label2;
+		private System.Windows.Forms.Label outputLabel;
 		private System.Windows.Forms.OpenFileDialog openPattern;
-		private System.Windows.Forms.Button button1;
-		private System.Windows.Forms.MenuItem menuItem1;
+		private System.Windows.Forms.Button calculateButton;
+		private System.Windows.Forms.MenuItem menuFile;
 
 		private NefProx nf;
 
@@ -29,30 +29,30 @@ namespace NeuroFuzzy.NefProxGUI {
 
 		private void InitializeComponent() {
 			System.Resources.ResourceManager resources = new System.Resources.ResourceManager(typeof(FormInput));
-			this.menuItem1 = new System.Windows.Forms.MenuItem();
-			this.button1 = new System.Windows.Forms.Button();
+			this.menuFile = new System.Windows.Forms.MenuItem();
+			this.calculateButton = new System.Windows.Forms.Button();
 			this.openPattern = new System.Windows.Forms.OpenFileDialog();
-			this.label2 = new System.Windows.Forms.Label();
+			this.outputLabel = new System.Windows.Forms.Label();
 			this.menuOpen = new System.Windows.Forms.MenuItem();
-			this.label1 = new System.Windows.Forms.Label();
+			this.inputLabel = new System.Windows.Forms.Label();
 			this.mainMenu1 = new System.Windows.Forms.MainMenu();
 			this.myListBox = new System.Windows.Forms.ListBox();
 			this.SuspendLayout();
 			// 
-			// menuItem1
+			// menuFile
 			// 
-			this.menuItem1.Index = 0;
-			this.menuItem1.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
+			this.menuFile.Index = 0;
+			this.menuFile.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
 																																						 this.menuOpen});
-			this.menuItem1.Text = "File";
+			this.menuFile.Text = "File";
 			// 
-			// button1
+			// calculateButton
 			// 
-			this.button1.Location = new System.Drawing.Point(152, 56);
-			this.button1.Name = "button1";
-			this.button1.TabIndex = 4;
-			this.button1.Text = "calculate";
-			this.button1.Click += new System.EventHandler(this.button1_Click);
+			this.calculateButton.Location = new System.Drawing.Point(152, 56);
+			this.calculateButton.Name = "calculateButton";
+			this.calculateButton.TabIndex = 4;
+			this.calculateButton.Text = "calculate";
+			this.calculateButton.Click += new System.EventHandler(this.calculateButton_Click);
 			// 
 			// openPattern
 			// 
@@ -60,13 +60,13 @@ namespace NeuroFuzzy.NefProxGUI {
 			this.openPattern.FilterIndex = 2;
 			this.openPattern.InitialDirectory = "MyDocument";
 			// 
-			// label2
+			// outputLabel
 			// 
-			this.label2.Location = new System.Drawing.Point(264, 24);
-			this.label2.Name = "label2";
-			this.label2.Size = new System.Drawing.Size(40, 16);
-			this.label2.TabIndex = 3;
-			this.label2.Text = "output";
+			this.outputLabel.Location = new System.Drawing.Point(264, 24);
+			this.outputLabel.Name = "outputLabel";
+			this.outputLabel.Size = new System.Drawing.Size(40, 16);
+			this.outputLabel.TabIndex = 3;
+			this.outputLabel.Text = "output";
 			// 
 			// menuOpen
 			// 
@@ -74,18 +74,18 @@ namespace NeuroFuzzy.NefProxGUI {
 			this.menuOpen.Text = "Open Pattern file(text)";
 			this.menuOpen.Click += new System.EventHandler(this.menuOpen_Click);
 			// 
-			// label1
+			// inputLabel
 			// 
-			this.label1.Location = new System.Drawing.Point(64, 24);
-			this.label1.Name = "label1";
-			this.label1.Size = new System.Drawing.Size(32, 16);
-			this.label1.TabIndex = 1;
-			this.label1.Text = "input";
+			this.inputLabel.Location = new System.Drawing.Point(64, 24);
+			this.inputLabel.Name = "inputLabel";
+			this.inputLabel.Size = new System.Drawing.Size(32, 16);
+			this.inputLabel.TabIndex = 1;
+			this.inputLabel.Text = "input";
 			// 
 			// mainMenu1
 			// 
 			this.mainMenu1.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
-																																							 this.menuItem1});
+																																							 this.menuFile});
 			// 
 			// myListBox
 			// 
@@ -101,9 +101,9 @@ namespace NeuroFuzzy.NefProxGUI {
 			this.AutoScaleBaseSize = new System.Drawing.Size(5, 13);
 			this.ClientSize = new System.Drawing.Size(464, 266);
 			this.Controls.Add(this.myListBox);
-			this.Controls.Add(this.button1);
-			this.Controls.Add(this.label2);
-			this.Controls.Add(this.label1);
+			this.Controls.Add(this.calculateButton);
+			this.Controls.Add(this.outputLabel);
+			this.Controls.Add(this.inputLabel);
 			this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
 			this.Menu = this.mainMenu1;
 			this.Name = "FormInput";
@@ -260,7 +260,7 @@ namespace NeuroFuzzy.NefProxGUI {
 			WidgetDraw(nf);
 		}
 
-		private void button1_Click(object sender, System.EventArgs e) {
+		private void calculateButton_Click(object sender, System.EventArgs e) {
 			Calculate(nf);
 		}
 

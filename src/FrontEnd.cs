@@ -17,7 +17,7 @@ namespace NeuroFuzzy.NefProxGUI
 		private System.Windows.Forms.Button gButton;
 		private System.Windows.Forms.ToolBarButton deleteVar;
 		private System.Windows.Forms.MenuItem menuOpenText;
-		private System.Windows.Forms.MenuItem menuItem14;
+		private System.Windows.Forms.MenuItem menuHelp;
 		private System.Windows.Forms.MenuItem menuSaveObj;
 		private System.Windows.Forms.MenuItem menuDelRow;
 		private System.Windows.Forms.SaveFileDialog exportFclDialog;
@@ -45,12 +45,12 @@ namespace NeuroFuzzy.NefProxGUI
 		private System.Windows.Forms.MenuItem menuExport;
 		private System.Windows.Forms.ToolBarButton retrain;
 		private System.Windows.Forms.Button cButton;
-		private System.Windows.Forms.MenuItem menuItem2;
-		private System.Windows.Forms.MenuItem menuItem1;
+		private System.Windows.Forms.MenuItem menuExit;
+		private System.Windows.Forms.MenuItem menuFile;
 		private System.Windows.Forms.MenuItem menuAbout;
 		private System.Windows.Forms.ToolBarButton addInput;
 		private System.Windows.Forms.MainMenu mainMenu1;
-		private System.Windows.Forms.MenuItem menuItem8;
+		private System.Windows.Forms.MenuItem menuAction;
 		private System.Windows.Forms.MenuItem menuView;
 		private System.Windows.Forms.ToolBarButton NFprop;
 		private System.Windows.Forms.SaveFileDialog saveFileObj;
@@ -107,12 +107,12 @@ namespace NeuroFuzzy.NefProxGUI
 			this.saveFileObj = new System.Windows.Forms.SaveFileDialog();
 			this.NFprop = new System.Windows.Forms.ToolBarButton();
 			this.menuView = new System.Windows.Forms.MenuItem();
-			this.menuItem8 = new System.Windows.Forms.MenuItem();
+			this.menuAction = new System.Windows.Forms.MenuItem();
 			this.mainMenu1 = new System.Windows.Forms.MainMenu();
 			this.addInput = new System.Windows.Forms.ToolBarButton();
 			this.menuAbout = new System.Windows.Forms.MenuItem();
-			this.menuItem1 = new System.Windows.Forms.MenuItem();
-			this.menuItem2 = new System.Windows.Forms.MenuItem();
+			this.menuFile = new System.Windows.Forms.MenuItem();
+			this.menuExit = new System.Windows.Forms.MenuItem();
 			this.cButton = new System.Windows.Forms.Button();
 			this.retrain = new System.Windows.Forms.ToolBarButton();
 			this.menuExport = new System.Windows.Forms.MenuItem();
@@ -140,7 +140,7 @@ namespace NeuroFuzzy.NefProxGUI
 			this.exportFclDialog = new System.Windows.Forms.SaveFileDialog();
 			this.menuDelRow = new System.Windows.Forms.MenuItem();
 			this.menuSaveObj = new System.Windows.Forms.MenuItem();
-			this.menuItem14 = new System.Windows.Forms.MenuItem();
+			this.menuHelp = new System.Windows.Forms.MenuItem();
 			this.menuOpenText = new System.Windows.Forms.MenuItem();
 			this.deleteVar = new System.Windows.Forms.ToolBarButton();
 			this.gButton = new System.Windows.Forms.Button();
@@ -171,12 +171,12 @@ namespace NeuroFuzzy.NefProxGUI
 			this.menuView.Enabled = false;
 			this.menuView.Index = 5;
 			this.menuView.Text = "view fuzzy";
-			this.menuView.Click += new System.EventHandler(this.MenuItem2Click);
+			this.menuView.Click += new System.EventHandler(this.MenuViewClick);
 			// 
-			// menuItem8
+			// menuAction
 			// 
-			this.menuItem8.Index = 1;
-			this.menuItem8.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
+			this.menuAction.Index = 1;
+			this.menuAction.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
 																					   this.menuAddInput,
 																					   this.menuAddOutput,
 																					   this.menuDeleteVar,
@@ -186,14 +186,14 @@ namespace NeuroFuzzy.NefProxGUI
 																					   this.menuCompute,
 																					   this.menuDelRow,
 																					   this.menuClear});
-			this.menuItem8.Text = "Action";
+			this.menuAction.Text = "Action";
 			// 
 			// mainMenu1
 			// 
 			this.mainMenu1.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
-																					  this.menuItem1,
-																					  this.menuItem8,
-																					  this.menuItem14});
+																					  this.menuFile,
+																					  this.menuAction,
+																					  this.menuHelp});
 			// 
 			// addInput
 			// 
@@ -207,24 +207,24 @@ namespace NeuroFuzzy.NefProxGUI
 			this.menuAbout.Text = "about";
 			this.menuAbout.Click += new System.EventHandler(this.MenuAboutClick);
 			// 
-			// menuItem1
+			// menuFile
 			// 
-			this.menuItem1.Index = 0;
-			this.menuItem1.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
+			this.menuFile.Index = 0;
+			this.menuFile.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
 																					  this.menuNew,
 																					  this.menuLoadObj,
 																					  this.menuSaveObj,
 																					  this.menuOpenText,
 																					  this.menuSaveText,
 																					  this.menuExport,
-																					  this.menuItem2});
-			this.menuItem1.Text = "File";
+																					  this.menuExit});
+			this.menuFile.Text = "File";
 			// 
-			// menuItem2
+			// menuExit
 			// 
-			this.menuItem2.Index = 6;
-			this.menuItem2.Text = "exit";
-			this.menuItem2.Click += new System.EventHandler(this.MenuExitClick);
+			this.menuExit.Index = 6;
+			this.menuExit.Text = "exit";
+			this.menuExit.Click += new System.EventHandler(this.MenuExitClick);
 			// 
 			// cButton
 			// 
@@ -436,13 +436,13 @@ namespace NeuroFuzzy.NefProxGUI
 			this.menuSaveObj.Text = "save object";
 			this.menuSaveObj.Click += new System.EventHandler(this.MenuSaveObjClick);
 			// 
-			// menuItem14
+			// menuHelp
 			// 
-			this.menuItem14.Index = 2;
-			this.menuItem14.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
+			this.menuHelp.Index = 2;
+			this.menuHelp.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
 																						this.menuAbout,
 																						this.menuManual});
-			this.menuItem14.Text = "help";
+			this.menuHelp.Text = "help";
 			// 
 			// menuOpenText
 			// 
@@ -1141,7 +1141,7 @@ namespace NeuroFuzzy.NefProxGUI
 			}
 		}
 
-		private void MenuItem2Click(object sender, System.EventArgs e)
+		private void MenuViewClick(object sender, System.EventArgs e)
 		{
 			FuzzyGraph graph= new FuzzyGraph();
 			graph.Show();

@@ -8,7 +8,7 @@ namespace NeuroFuzzy.NefProxGUI {
 	public class ResultForm : System.Windows.Forms.Form {
 		private System.Windows.Forms.ListBox myListBox;
 		private System.Windows.Forms.MainMenu mainMenu1;
-		private System.Windows.Forms.MenuItem menuItem1;
+		private System.Windows.Forms.MenuItem menuFile;
 		private System.Windows.Forms.MenuItem menuSave;
 		private System.Windows.Forms.SaveFileDialog saveResult;
 
@@ -19,17 +19,17 @@ namespace NeuroFuzzy.NefProxGUI {
 		private void InitializeComponent() {
 			this.myListBox = new System.Windows.Forms.ListBox();
 			this.mainMenu1 = new System.Windows.Forms.MainMenu();
-			this.menuItem1 = new System.Windows.Forms.MenuItem();
+			this.menuFile = new System.Windows.Forms.MenuItem();
 			this.menuSave = new System.Windows.Forms.MenuItem();
 			this.saveResult = new System.Windows.Forms.SaveFileDialog();
 			this.SuspendLayout();
 			// 
-			// menuItem1
+			// menuFile
 			// 
-			this.menuItem1.Index = 0;
-			this.menuItem1.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
+			this.menuFile.Index = 0;
+			this.menuFile.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
 																					  this.menuSave});
-			this.menuItem1.Text = "File";
+			this.menuFile.Text = "File";
 			// 
 			// menuSave
 			// 
@@ -47,7 +47,7 @@ namespace NeuroFuzzy.NefProxGUI {
 			// mainMenu1
 			// 
 			this.mainMenu1.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
-																					  this.menuItem1});
+																					  this.menuFile});
 			// 
 			// myListBox
 			// 

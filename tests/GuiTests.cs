@@ -182,7 +182,7 @@ namespace NeuroFuzzy.Tests {
 			FormInput calc = new FormInput(Model(fe));
 			calc.Show();
 			calc.Controls["tbox1"].Text = "0.5";
-			Call(calc, "button1_Click", null, EventArgs.Empty);
+			Call(calc, "calculateButton_Click", null, EventArgs.Empty);
 			double y = Convert.ToDouble(calc.Controls["obox1"].Text);
 			Assert.Equal(Model(fe).Generate_Output(new double[] { 0.5 })[0], y, 12);
 			ListBox list = (ListBox)Field(calc, "myListBox");
@@ -193,7 +193,7 @@ namespace NeuroFuzzy.Tests {
 			Model(fe).oUnit[0].Name = "z";
 			calc = new FormInput(Model(fe));
 			calc.Show();
-			Call(calc, "button1_Click", null, EventArgs.Empty);
+			Call(calc, "calculateButton_Click", null, EventArgs.Empty);
 			Assert.Equal(Model(fe).Generate_Output(new double[] { 0 })[0].ToString(), calc.Controls["z"].Text);
 			Assert.Contains(calc.Controls.OfType<Label>(), l => l.Text == "z");
 			// a compute file with a line that is no number is refused, and the window stays
