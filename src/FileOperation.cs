@@ -33,8 +33,7 @@ namespace NeuroFuzzy.NefProxGUI {
 				}
 
 				// send input pattern to a datatable
-				DataTable returnValue;
-				returnValue = new DataTable("fromText" + Convert.ToString(counter));
+				DataTable returnValue = new DataTable("fromText" + Convert.ToString(counter));
 				for(int i=0; i < jinput; i++) {
 					DataColumn myCol = new DataColumn("x" + Convert.ToString(i+1));
 					myCol.DataType = System.Type.GetType("System.Double");
@@ -52,8 +51,7 @@ namespace NeuroFuzzy.NefProxGUI {
 
 				// enter data in a table
 				for(int i=0;i<pattern;i++)		{
-					DataRow myRow;
-					myRow = returnValue.NewRow();
+					DataRow myRow = returnValue.NewRow();
 					for(int j=0; j < jinput; j++) 
 						myRow["x" + Convert.ToString(j+1)] = insertInput[i,j];
 					for(int k=0; k < joutput; k++) 
@@ -72,20 +70,20 @@ namespace NeuroFuzzy.NefProxGUI {
 		public void TableToText(DataTable table, int jinput, int joutput, string Path) {
 			// read table
 			StreamWriter myFile = new StreamWriter(Path);
-			int ii = table.Rows.Count;
-			myFile.WriteLine(ii.ToString());
+			int pattern = table.Rows.Count;
+			myFile.WriteLine(pattern.ToString());
 			myFile.WriteLine(jinput.ToString());
 			myFile.WriteLine(joutput.ToString());
 			// the columns are read by place, inputs first: a deleted variable leaves a gap in their names
-			for(int i=0; i<ii ; i++) {
+			for(int i=0; i<pattern ; i++) {
 				myFile.WriteLine();
 				for(int j=0; j < jinput; j++) {
 					string input = table.Rows[i][j].ToString();
 					myFile.WriteLine(input);
 				}
 				for(int k=0; k < joutput; k++) {
-					string input = table.Rows[i][jinput + k].ToString();
-					myFile.WriteLine(input);
+					string output = table.Rows[i][jinput + k].ToString();
+					myFile.WriteLine(output);
 				}
 			}
 			myFile.Close();
@@ -100,9 +98,8 @@ namespace NeuroFuzzy.NefProxGUI {
 		public double[,] OpenComputePattern(string Path, int JInput) {
 			StreamReader myFile = new StreamReader(Path);
 			try {
-				double[,] returnValue;
 				int pattern = Convert.ToInt32 (myFile.ReadLine());
-				returnValue = new double[pattern, JInput];
+				double[,] returnValue = new double[pattern, JInput];
 				for(int i=0; i < pattern; i++) {
 					myFile.ReadLine();
 					for(int j=0; j < JInput; j++) 
@@ -136,13 +133,11 @@ namespace NeuroFuzzy.NefProxGUI {
 
 		public static NefProx LoadObject(String path) {
 			NefProx nf;
-			object o;
 			System.IO.FileStream file = new System.IO.FileStream(path, System.IO.FileMode.Open);
 			try {
 				System.Runtime.Serialization.Formatters.Binary.BinaryFormatter DeserializeBF = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
 				DeserializeBF.Binder = new ModelBinder();
-				o = DeserializeBF.Deserialize(file);
-				nf = (NefProx) o;
+				nf = (NefProx) DeserializeBF.Deserialize(file);
 			}
 			catch (System.Runtime.Serialization.SerializationException se) {
 				System.Console.WriteLine("Failed to serialize. Reason: " + se.Message);

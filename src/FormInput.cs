@@ -123,15 +123,15 @@ namespace NeuroFuzzy.NefProxGUI {
 				lb.Location = new Point(x, y-16);
 				lb.Size = new Size(100, 16);
 				lb.TabIndex = 5;
-				if(((FuzzyPartition)nf.iUnit[i]).Name == null) {
+				if(nf.iUnit[i].Name == null) {
 					tb.Name = "tbox" + Convert.ToString(i+1);
 					lb.Text = "input " + Convert.ToString(i+1);
 					lb.Name = "input " + Convert.ToString(i+1);
 				}
 				else {							
-					tb.Name = ((FuzzyPartition)nf.iUnit[i]).Name;
-					lb.Text = "lt" + ((FuzzyPartition)nf.iUnit[i]).Name;
-					lb.Name = "l" + ((FuzzyPartition)nf.iUnit[i]).Name;
+					tb.Name = nf.iUnit[i].Name;
+					lb.Text = "lt" + nf.iUnit[i].Name;
+					lb.Name = "l" + nf.iUnit[i].Name;
 				}
 				this.Controls.Add(tb);
 				this.Controls.Add(lb);
@@ -149,15 +149,15 @@ namespace NeuroFuzzy.NefProxGUI {
 				lb2.Name = "label";
 				lb2.Size = new Size(100, 16);
 				lb2.TabIndex = 6;
-				if(((FuzzyPartition)nf.oUnit[j]).Name == null) {
+				if(nf.oUnit[j].Name == null) {
 					tb2.Name = "obox" + Convert.ToString(j+1);
 					lb2.Text = "output " + Convert.ToString(j+1);
 					lb2.Name = "output " + Convert.ToString(j+1);
 				}
 				else {
-					tb2.Name = ((FuzzyPartition)nf.oUnit[j]).Name;
-					lb2.Text = ((FuzzyPartition)nf.oUnit[j]).Name;
-					lb2.Name = "l" + ((FuzzyPartition)nf.oUnit[j]).Name;
+					tb2.Name = nf.oUnit[j].Name;
+					lb2.Text = nf.oUnit[j].Name;
+					lb2.Name = "l" + nf.oUnit[j].Name;
 				}
 				this.Controls.Add(tb2);
 				this.Controls.Add(lb2);
@@ -172,7 +172,7 @@ namespace NeuroFuzzy.NefProxGUI {
 			myListBox.Items.Add("----------------------");
 			for(int i=0; i<nf.JInput; i++) {
 				foreach(Control c in this.Controls) {
-					if((((FuzzyPartition)nf.iUnit[i]).Name != null) && (c.Name == ((FuzzyPartition)nf.iUnit[i]).Name)) {
+					if((nf.iUnit[i].Name != null) && (c.Name == nf.iUnit[i].Name)) {
 						if((c.Text != "") && (c.Text != null) ) {
 							try {
 								data[i] = Convert.ToDouble(c.Text);
@@ -185,7 +185,7 @@ namespace NeuroFuzzy.NefProxGUI {
 						else
 							data[i] = 0;
 					}
-					else if((((FuzzyPartition)nf.iUnit[i]).Name == null)&&(c.Name == "tbox" + Convert.ToString(i+1))) {
+					else if((nf.iUnit[i].Name == null)&&(c.Name == "tbox" + Convert.ToString(i+1))) {
 						if((c.Text != "") && (c.Text != null) ) {
 							try {
 								data[i] = Convert.ToDouble(c.Text);
@@ -203,34 +203,29 @@ namespace NeuroFuzzy.NefProxGUI {
 			}
 
 			// calculate
-			double[] Y = new double[nf.JOutput];
-			Y = nf.Generate_Output(data);
-			int maxJLing = 0;
+			double[] Y = nf.Generate_Output(data);
 			myListBox.Items.Add("");
 			myListBox.Items.Add("output");
 			myListBox.Items.Add("-------------------");
 			for(int i=0; i<nf.JOutput; i++) {
 				foreach(Control c in this.Controls) {
-					if((((FuzzyPartition)nf.oUnit[i]).Name != null) && (c.Name == ((FuzzyPartition)nf.oUnit[i]).Name))
+					if((nf.oUnit[i].Name != null) && (c.Name == nf.oUnit[i].Name))
 						c.Text = Y[i].ToString();
-					else if((((FuzzyPartition)nf.oUnit[i]).Name == null)&&(c.Name == "obox" + Convert.ToString(i+1))) {
+					else if((nf.oUnit[i].Name == null)&&(c.Name == "obox" + Convert.ToString(i+1))) {
 						c.Text = Y[i].ToString();
 					}
 				}
 				myListBox.Items.Add("output ke " + Convert.ToString(i+1) + " : " + Y[i]);
-				if(((FuzzyPartition)nf.oUnit[i]).JLing > maxJLing) 
-					maxJLing = ((FuzzyPartition)nf.oUnit[i]).JLing;
 			}
 
 			// calculate fuzzy output
-			double[,] fuzzyOutput = new double[nf.JOutput, maxJLing];
-			fuzzyOutput = nf.Generate_Output_Fuzzy(Y);
+			double[,] fuzzyOutput = nf.Generate_Output_Fuzzy(Y);
 			myListBox.Items.Add("");
 			myListBox.Items.Add("membership degree of output");
 			myListBox.Items.Add("---------------------------------");
 			for(int i=0; i<nf.JOutput; i++) {
-				for(int j=0; j<((FuzzyPartition)nf.oUnit[i]).JLing; j++) {
-					string title = ((FuzzyPartition)nf.oUnit[i]).FuzzySet[j].Name;
+				for(int j=0; j<nf.oUnit[i].JLing; j++) {
+					string title = nf.oUnit[i].FuzzySet[j].Name;
 					if(title == null)
 						title = "set ";
 					myListBox.Items.Add(title + Convert.ToString(j+1) + " : " + fuzzyOutput[i,j]);
@@ -241,13 +236,12 @@ namespace NeuroFuzzy.NefProxGUI {
 		private void MassCalculate(NefProx nf, double[,] dataset) {
 			double[,] result = new double[dataset.GetLength(0), nf.JOutput];
 			double[] data = new double[nf.JInput];
-			double[] Y = new double[nf.JOutput];
 
 			for(int i = 0; i < dataset.GetLength(0); i++) {
 				for(int j = 0; j < nf.JInput; j++) {
 					data[j] = dataset[i,j];
 				}
-				Y = nf.Generate_Output(data);
+				double[] Y = nf.Generate_Output(data);
 				for(int j = 0; j < Y.Length; j++)
 					result[i,j] = Y[j];
 			}
@@ -268,7 +262,7 @@ namespace NeuroFuzzy.NefProxGUI {
 			if(openPattern.ShowDialog() == DialogResult.OK) {
 				string path = this.openPattern.FileName;
 				double[,] dataset;
-				NeuroFuzzy.NefProxGUI.FileOperation fo = new FileOperation();
+				FileOperation fo = new FileOperation();
 				try {
 					dataset = fo.OpenComputePattern(path, nf.JInput);
 				}

@@ -564,7 +564,6 @@ namespace NeuroFuzzy.NefProxGUI
 			{
 				if((varIndex>(InCounter-1))&& OutCounter>1)
 				{
-					uOutput temp=(uOutput)propGrid.SelectedObject;
 					outp.RemoveAt(varIndex-InCounter);
 					dtable.Columns.RemoveAt(varIndex);
 					OutCounter--;
@@ -573,7 +572,6 @@ namespace NeuroFuzzy.NefProxGUI
 				}
 				else if((varIndex<InCounter)&&InCounter>1)
 				{
-					uInput temp=(uInput)propGrid.SelectedObject;
 					inp.RemoveAt(varIndex);
 					dtable.Columns.RemoveAt(varIndex);
 					InCounter--;
@@ -701,71 +699,70 @@ namespace NeuroFuzzy.NefProxGUI
 			{
 				// A rule can hold more entries than the model now has units. The loops are capped
 				// to the unit count so that iUnit[k] and oUnit[k] stay in range.
-				int inpAnt=rul.antecedent.Length;
-				int inpCon=rul.conclusion.Length;
+				int antCount=rul.antecedent.Length;
+				int conCount=rul.conclusion.Length;
 				if(rul.antecedent.Length>nf.iUnit.Length)
 				{
-					inpAnt=nf.iUnit.Length;
+					antCount=nf.iUnit.Length;
 				}
 				if(rul.conclusion.Length>nf.oUnit.Length)
 				{
-					inpCon=nf.oUnit.Length;
+					conCount=nf.oUnit.Length;
 				}
-				string temp1="if ";
-				for(int k=0;k<inpAnt;k++)
+				string ifPart="if ";
+				for(int k=0;k<antCount;k++)
 				{
 					int antFuzzy=rul.antecedent[k];
 					// -1, or an index past JLing-1, is not a valid fuzzy set. It is shown as "(out
 					// of partition)" instead of indexing fuzzySet.
-					if((antFuzzy>(((FuzzyPartition)nf.iUnit[k]).JLing-1))||(antFuzzy==-1))
+					if((antFuzzy>(nf.iUnit[k].JLing-1))||(antFuzzy==-1))
 					{
-						temp1+=" (out of partition) ";
+						ifPart+=" (out of partition) ";
 					}
 					else
 					{
-						if(((FuzzyPartition)nf.iUnit[k]).Name!=null)
+						if(nf.iUnit[k].Name!=null)
 						{
-							temp1+=((FuzzyPartition)nf.iUnit[k]).Name+" is ";
+							ifPart+=nf.iUnit[k].Name+" is ";
 						}
 						else
 						{
-							temp1+="x"+(k+1)+" is ";
+							ifPart+="x"+(k+1)+" is ";
 						}
-							temp1+=((FuzzyPartition)nf.iUnit[k]).fuzzySet[antFuzzy].Name+"(part"+(antFuzzy+1)+") ";
+						ifPart+=nf.iUnit[k].fuzzySet[antFuzzy].Name+"(part"+(antFuzzy+1)+") ";
 						if(k<(nf.JInput-1))
 						{
-							temp1+="and ";
+							ifPart+="and ";
 						}
 					}
 				}
-				string temp2=" then ";
-				for(int k=0;k<inpCon;k++)
+				string thenPart=" then ";
+				for(int k=0;k<conCount;k++)
 				{
 					int conFuzzy=rul.conclusion[k];
-					if((conFuzzy>(((FuzzyPartition)nf.oUnit[k]).JLing-1))||(conFuzzy==-1))
+					if((conFuzzy>(nf.oUnit[k].JLing-1))||(conFuzzy==-1))
 					{
-						temp2+=" (out of partition) ";
+						thenPart+=" (out of partition) ";
 					}
 					else
 					{
-						if(((FuzzyPartition)nf.oUnit[k]).Name!=null)
+						if(nf.oUnit[k].Name!=null)
 						{
-							temp2+=((FuzzyPartition)nf.oUnit[k]).Name+" is ";
+							thenPart+=nf.oUnit[k].Name+" is ";
 						}
 						else
 						{
-							temp2+="y"+(k+1)+" is ";
+							thenPart+="y"+(k+1)+" is ";
 						}
-						temp2+=((FuzzyPartition)nf.oUnit[k]).fuzzySet[conFuzzy].Name+"(part"+(conFuzzy+1)+") ";
+						thenPart+=nf.oUnit[k].fuzzySet[conFuzzy].Name+"(part"+(conFuzzy+1)+") ";
 						if(k<(nf.JOutput-1))
 						{
-							temp2+="and ";
+							thenPart+="and ";
 						}
 					}
 
 				}
-				string temp=temp1+temp2;
-				listBox.Items.Add(temp);
+				listBox.Items.Add(ifPart+thenPart);
 			}
 			listBox.Refresh();
 			// The compute, graph, view, export and resume controls only become active once a rule
@@ -891,14 +888,12 @@ namespace NeuroFuzzy.NefProxGUI
 					// The mouse is over a cell, so show the variable of its column in the property grid
 					if(hti.Column<InCounter)
 					{
-						uInput tempInp=(uInput)inp[hti.Column];
-						propGrid.SelectedObject=tempInp;
+						propGrid.SelectedObject=inp[hti.Column];
 						propGrid.Refresh();
 					}
 					else
 					{
-						uOutput tempOutp=(uOutput)outp[hti.Column-InCounter];
-						propGrid.SelectedObject=tempOutp;
+						propGrid.SelectedObject=outp[hti.Column-InCounter];
 						propGrid.Refresh();
 					}
 					varIndex=hti.Column;
@@ -906,14 +901,12 @@ namespace NeuroFuzzy.NefProxGUI
 				case DataGrid.HitTestType.ColumnHeader:
 					if(hti.Column<InCounter)
 					{
-						uInput tempInp=(uInput)inp[hti.Column];
-						propGrid.SelectedObject=tempInp;
+						propGrid.SelectedObject=inp[hti.Column];
 						propGrid.Refresh();
 					}
 					else
 					{
-						uOutput tempOutp=(uOutput)outp[hti.Column-InCounter];
-						propGrid.SelectedObject=tempOutp;
+						propGrid.SelectedObject=outp[hti.Column-InCounter];
 						propGrid.Refresh();
 					}
 					varIndex=hti.Column;
@@ -998,17 +991,17 @@ namespace NeuroFuzzy.NefProxGUI
 		private void AddRemoveEvent(bool remove)
 		{
 			NefProx.NefProxChangeEventHandler inpTemp=new NefProx.NefProxChangeEventHandler(NefProxInputChange);
-			NefProx.NefProxChangeEventHandler onpTemp=new NefProx.NefProxChangeEventHandler(NefProxOutputChange);
+			NefProx.NefProxChangeEventHandler outpTemp=new NefProx.NefProxChangeEventHandler(NefProxOutputChange);
 
 			if(remove)
 			{
 				nf.OnInputChange-=inpTemp;
-				nf.OnOutputChange-=onpTemp;
+				nf.OnOutputChange-=outpTemp;
 			}
 			else
 			{
 				nf.OnInputChange+=inpTemp;
-				nf.OnOutputChange+=onpTemp;
+				nf.OnOutputChange+=outpTemp;
 			}
 		}
 		private void MenuLoadObjClick(object sender, System.EventArgs e)
@@ -1220,12 +1213,12 @@ namespace NeuroFuzzy.NefProxGUI
 		{
 			if(exportFclDialog.ShowDialog()==DialogResult.OK)
 			{
-				string temp=exportFclDialog.FileName;
+				string path=exportFclDialog.FileName;
 				FclParser parse=new FclParser();
 
 				try
 				{
-					parse.Writer(nf,temp);
+					parse.Writer(nf,path);
 				}
 
 				catch(Exception err)

@@ -91,11 +91,11 @@ namespace NeuroFuzzy.NefProxGUI {
 			myMaster.Legend.Position = ZedGraph.LegendPos.TopCenter;
 
 			for(int i=0;i<nf.JInput;i++) {
-				DrawLine(myMaster, nf, i, "input", ((FuzzyPartition)nf.iUnit[i]).JLing, true);
+				DrawLine(myMaster, nf, i, "input", nf.iUnit[i].JLing, true);
 			}
 
 			for(int i=0;i<nf.JOutput;i++) {
-				DrawLine(myMaster, nf, i, "output", ((FuzzyPartition)nf.oUnit[i]).JLing, false);
+				DrawLine(myMaster, nf, i, "output", nf.oUnit[i].JLing, false);
 			}
 
 			Graphics g = zg1.CreateGraphics();
@@ -118,12 +118,12 @@ namespace NeuroFuzzy.NefProxGUI {
 				FuzzySet fs;
 				FuzzyPartition.FuzzyForm form;
 				if(input) {
-					fs = ((FuzzyPartition)nf.iUnit[i]).fuzzySet[j];
-					form = ((FuzzyPartition)nf.iUnit[i]).Form;
+					fs = nf.iUnit[i].fuzzySet[j];
+					form = nf.iUnit[i].Form;
 				}
 				else {
-					fs = ((FuzzyPartition)nf.oUnit[i]).fuzzySet[j];
-					form = ((FuzzyPartition)nf.oUnit[i]).Form;
+					fs = nf.oUnit[i].fuzzySet[j];
+					form = nf.oUnit[i].Form;
 				}
 				//Triagular                 //Trapezoid
 				if(form == FuzzyPartition.FuzzyForm.Triangular) {
