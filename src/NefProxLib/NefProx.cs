@@ -206,13 +206,13 @@ namespace NeuroFuzzy.NefProxLib {
 			for(int r = 0; r < act.Length; r++) {
 				if(act[r] <= 0)
 					continue;
-				double help = 0;
+				double side = 0;
 				for(int k = 0; k < oUnit.Length; k++) {
 					int j = Conclusion(r, k);
 					if(j < 0)
 						continue;
 					double e = t[k] - y[k];
-					help += e * (oUnit[k].Centre(j) - y[k]) / (oUnit[k].Range * oUnit[k].Range);
+					side += e * (oUnit[k].Centre(j) - y[k]) / (oUnit[k].Range * oUnit[k].Range);
 					oUnit[k].Adapt(j, learningRate * act[r] * e, learningRate * act[r] * (1 - 2 * oUnit[k].Mu(j, t[k])));
 				}
 				int[] ant = ((uRule)RuleBase[r]).antecedent;
@@ -220,8 +220,8 @@ namespace NeuroFuzzy.NefProxLib {
 				for(int i = 1; i < Math.Min(ant.Length, iUnit.Length); i++)
 					if(iUnit[i].Mu(ant[i], x[i]) < iUnit[low].Mu(ant[low], x[low]))
 						low = i;
-				help *= learningRate * act[r];
-				iUnit[low].Adapt(ant[low], help * (x[low] - iUnit[low].Centre(ant[low])), help);
+				side *= learningRate * act[r];
+				iUnit[low].Adapt(ant[low], side * (x[low] - iUnit[low].Centre(ant[low])), side);
 			}
 		}
 
